@@ -14,6 +14,24 @@ namespace com.evrivo.DRM
         private string _computerId;
         #endregion
 
+        #region Public properties
+        /// <summary>
+        /// Computed on first read from the machine name and MAC address; later reads return the same id.
+        /// </summary>
+        public string ComputerId
+        {
+            get
+            {
+                if (_computerId == null)
+                {
+                    _computerId = new DeviceIdBuilder().AddMachineName().AddMacAddress().ToString();
+                }
+
+                return _computerId;
+            }
+        }
+        #endregion
+
         #region Public methods
         /// <summary>
         /// Joins the program name and ComputerId with an underscore, so one machine gets a distinct
