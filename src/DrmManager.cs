@@ -56,8 +56,7 @@ namespace com.evrivo.DRM
             // reaching the caller.
             try
             {
-                var result = await request.SendRequest();
-                return result;
+                return await request.SendRequest();
             }
             catch (System.Exception exp)
             {
