@@ -8,7 +8,7 @@ namespace com.evrivo.DRM
     /// </summary>
     public interface IDrmManager
     {
-        #region Peublic properties
+        #region Public properties
         string ComputerId { get; }
         #endregion
 
